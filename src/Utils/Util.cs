@@ -22,7 +22,6 @@ namespace Utils
 				// Returns null when the file is missing or cannot be decoded; the failure is
 				// logged, not thrown.
 				IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
-				if(store.FileExists(localPath))
 				{
 					using(IsolatedStorageFileStream fs = store.OpenFile(localPath, FileMode.Open, FileAccess.Read, FileShare.Read))
 					{
@@ -66,7 +65,7 @@ namespace Utils
 			// Save the file as a small resized image
 			IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication();
 			// Overwrites the source file in place with the thumbnail, at JPEG quality 85.
-			using (var stream = isoStore.OpenFile(localPath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Write))
+			using (var stream = isoStore.OpenFile(localPath, FileMode.Create, FileAccess.Write, FileShare.Write))
 			{
 				wb.SaveJpeg(stream, wb.PixelWidth, wb.PixelHeight, 0, 85);
 			}
@@ -82,17 +81,18 @@ namespace Utils
 			string[] fileNames = isoStore.GetDirectoryNames();
 			foreach (string dir in fileNames)
 			{
-				DisplayIsolatedStorage("/", dir);
+				DisplayIsolatedStorage("", dir);
 			}
 
 			fileNames = isoStore.GetFileNames();
 			foreach (string file in fileNames)
 			{
+				Logger.Debug(file);
 			}
 		}
 
 		/// <summary>
-		/// path grows by one segment per level, e.g. "/" and "a" give "/a/".
+		/// path grows by one segment per level, e.g. "" and "a" give "a/", then "a/b/".
 		/// </summary>
 		private static void DisplayIsolatedStorage(string path, string name)
 		{
@@ -107,6 +107,7 @@ namespace Utils
 			fileNames = isoStore.GetFileNames(path);
 			foreach (string file in fileNames)
 			{
+				Logger.Debug(path + file);
 			}
 		}
 	}
