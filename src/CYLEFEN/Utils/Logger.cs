@@ -74,7 +74,7 @@ namespace CYLEFEN.Utils
 		private void PrivLog(String data, int level)
 		{
 			// A message passes only if every bit of its level is set in currentLevel; with the
-			// default 120, DEBUG (8) passes but WEBDAV_XML (80) does not.
+			// default 120, DEBUG (8) and WEBDAV_XML (80) pass but REST (2) does not.
 			if((level & currentLevel) != level) return;
 			if(outStream==null) return;
 			// Size is checked before writing, so the file can exceed the limit by one line before
