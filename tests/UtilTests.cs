@@ -48,29 +48,21 @@ public class UtilTests
         Assert.Contains("UnknownImageFormatException", logged[2]);
     }
 
-    [Fact]
-    public void ThumbnailReplacesTheImageWithASmallJpeg()
+    [Theory]
+    [InlineData(456, 228, 114, 57)]
+    [InlineData(200, 400, 57, 114)]
+    public void ThumbnailReplacesTheImageWithASmallJpeg(int width, int height, int thumbnailWidth, int thumbnailHeight)
     {
-        StoreImage("wide.png", 456, 228);
-        Assert.True(Util.CreateThumbnail("wide.png"));
-        using (var stream = store.OpenFile("wide.png", FileMode.Open))
+        StoreImage("big.png", width, height);
+        Assert.True(Util.CreateThumbnail("big.png"));
+        using (var stream = store.OpenFile("big.png", FileMode.Open))
         {
             Assert.True(stream.Length < 20000);
             Assert.Equal("JPEG", Image.DetectFormat(stream).Name);
         }
-        var thumbnail = Util.CreateBitmapImage("wide.png");
-        Assert.Equal(114, thumbnail.PixelWidth);
-        Assert.Equal(57, thumbnail.PixelHeight);
-    }
-
-    [Fact]
-    public void ThumbnailOfAPortraitImageIs114High()
-    {
-        StoreImage("tall.png", 200, 400);
-        Assert.True(Util.CreateThumbnail("tall.png"));
-        var thumbnail = Util.CreateBitmapImage("tall.png");
-        Assert.Equal(57, thumbnail.PixelWidth);
-        Assert.Equal(114, thumbnail.PixelHeight);
+        var thumbnail = Util.CreateBitmapImage("big.png");
+        Assert.Equal(thumbnailWidth, thumbnail.PixelWidth);
+        Assert.Equal(thumbnailHeight, thumbnail.PixelHeight);
     }
 
     [Fact]
