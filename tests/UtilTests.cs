@@ -8,7 +8,11 @@ using Xunit;
 
 public class UtilTests
 {
-    private static readonly IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
+    // Asked for afresh at each use, as Util does, since a test of GlobalSettings removes the store.
+    private static IsolatedStorageFile store
+    {
+        get { return IsolatedStorageFile.GetUserStoreForApplication(); }
+    }
 
     // Stores a PNG of random pixels, which compresses badly, so the file is large.
     private static void StoreImage(string path, int width, int height)
