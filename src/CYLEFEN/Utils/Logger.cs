@@ -7,8 +7,8 @@ namespace CYLEFEN.Utils
 	{
 		public static readonly int INFORMATION = ((1 << 3) | (1 << 4));
 		public static readonly int WARNING = (INFORMATION | (1 << 5));
-		public static readonly int ERROR = (WARNING | (1 << 4) | (1 << 5));
-		public static readonly int EXCEPTION = (ERROR | (1 << 6));
+		public static readonly int ERROR = (WARNING | (1 << 6));
+		public static readonly int EXCEPTION = (ERROR | (1 << 7));
 		// Levels
 		public const int NONE = 0;
 		public const int WEBDAV = 1;
@@ -49,6 +49,7 @@ namespace CYLEFEN.Utils
 		{
 			try
 			{
+				StreamWriter old=outStream;
 				if(!String.IsNullOrEmpty(filename))
 				{
 					outStream=new StreamWriter(filename, true);
@@ -58,6 +59,8 @@ namespace CYLEFEN.Utils
 				{
 					outStream=null;
 				}
+				// The previous file is released once the new writer is set.
+				if(old!=null) old.Close();
 			} catch(Exception e) {
 				e.GetType();
 			}
@@ -74,7 +77,7 @@ namespace CYLEFEN.Utils
 		private void PrivLog(String data, int level)
 		{
 			// A message passes only if every bit of its level is set in currentLevel; with the
-			// default 120, DEBUG (8) and WEBDAV_XML (80) pass but REST (2) does not.
+			// default 248, DEBUG (8) and WEBDAV_XML (80) pass but REST (2) does not.
 			if((level & currentLevel) != level) return;
 			if(outStream==null) return;
 			// Size is checked before writing, so the file can exceed the limit by one line before
