@@ -25,7 +25,6 @@ namespace Utils
 				{
 					using(IsolatedStorageFileStream fs = store.OpenFile(localPath, FileMode.Open, FileAccess.Read, FileShare.Read))
 					{
-						long size = fs.Length;
 						BitmapImage img = new BitmapImage();
 						// The bitmap is decoded from the stream before the using block disposes
 						// it.
@@ -48,10 +47,10 @@ namespace Utils
 			ScaleTransform t = new ScaleTransform();
 			// Scales by the longer side so it becomes 114 pixels, e.g. 456x228 gives 0.25 and a
 			// 114x57 thumbnail.
-			double eheight = bmp.PixelHeight;
-			if(bmp.PixelWidth>bmp.PixelHeight) eheight = bmp.PixelWidth;
-			t.ScaleX = 114/eheight;
-			t.ScaleY = 114/eheight;
+			double longerSide = bmp.PixelHeight;
+			if(bmp.PixelWidth>bmp.PixelHeight) longerSide = bmp.PixelWidth;
+			t.ScaleX = 114/longerSide;
+			t.ScaleY = 114/longerSide;
 
 			Image i = new Image();
 			i.Source = bmp;
