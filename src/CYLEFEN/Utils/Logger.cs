@@ -35,9 +35,8 @@ namespace CYLEFEN.Utils
 			try
 			{
 				outStream.Close();
-			} catch(Exception e)
+			} catch(Exception)
 			{
-				e.ToString();
 			}
 		}
 		public int CurrentLogLevel
@@ -61,8 +60,7 @@ namespace CYLEFEN.Utils
 				}
 				// The previous file is released once the new writer is set.
 				if(old!=null) old.Close();
-			} catch(Exception e) {
-				e.GetType();
+			} catch(Exception) {
 			}
 		}
 		public void SetMaxLogSize(int kb)
@@ -83,8 +81,7 @@ namespace CYLEFEN.Utils
 			// Size is checked before writing, so the file can exceed the limit by one line before
 			// it rolls over.
 			FileInfo fi = new FileInfo(path);
-			bool any = fi.Length > maxLogSize;
-			if(any)
+			if(fi.Length > maxLogSize)
 			{
 				// The writer is closed first so the file is not held open while it is moved.
 				outStream.Close();
